@@ -616,9 +616,9 @@ namespace Workflow
             // called, the stored values are null and the rebuild or the sign-in runs with them.
             Set_Appserver(g_valueA, g_valueB);
 
-            // A sign-in result of 1 is treated as failure here, so the retried call is not
-            // attempted and the server's error text is raised to the COM caller instead.
-            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
+            // A sign-in result of 0 is a failure, so the retried call is not attempted and the
+            // server's error text is raised to the COM caller instead.
+            if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 0)
             {
                 throw (new COMException(g_Txterror));
             }
