@@ -62,18 +62,10 @@ namespace Workflow
 
                 return obj;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
-                // A timeout is handled like a lost connection: the channel is rebuilt, sign-in is
-                // repeated and the update is sent a second time.
-                InicializaServer();
-                object obj = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj == null)
-                {
-                    obj = DBNull.Value;
-                }
-
-                return obj;
+                // A timeout is not retried: the server may already have applied the update.
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -581,20 +573,10 @@ namespace Workflow
                 return iRetval;
 
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
-                InicializaServer();
-                object[] pDataINEnMemoria = (object[])pDataIN;
-
-                object[] pDataOUTenMemoria;
-
-                iRetval = com.EjecutarSQL(pDataINEnMemoria, out pDataOUTenMemoria, out pStError);
-
-                pDataOUT = pDataOUTenMemoria;
-
-                return iRetval;
-                
-
+                // A timeout is not retried: the server may already have run the statement.
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
@@ -640,7 +622,11 @@ namespace Workflow
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // This replaces the channel reference without closing the old one.
+            // The old channel, if any, is aborted before it is replaced.
+            if (this.com != null)
+            {
+                ((IClientChannel)this.com).Abort();
+            }
             this.com = new KactusDiscovery.ServiceWrapper<ServiceReference.IWorkflowService>(valueA, valueB).Channel;
 
         }

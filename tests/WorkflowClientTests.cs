@@ -100,6 +100,11 @@ public class WorkflowClientTests : IDisposable
         object ownerData = null;
         Assert.Equal(DBNull.Value, client.AS_ApplyUpdates("Clientes", "delta", 0, out errorCount, ref ownerData));
         Assert.Equal(0, errorCount);
+
+        Restart();
+        Assert.Equal("System.TimeoutException" + "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente",
+            Assert.Throws<COMException>(() => client.AS_ApplyUpdates("Clientes", "delta", 0, out errorCount, ref ownerData)).Message);
+        Assert.DoesNotContain("AS_ApplyUpdates", log.ToString());
     }
 
     [Fact]
@@ -177,6 +182,11 @@ public class WorkflowClientTests : IDisposable
         Assert.Equal(new object[] { "update t" }, dataOut);
         Assert.Equal(0, client.EjecutarSQL(new object[] { "" }, out dataOut, out error));
         Assert.Equal("The statement is empty", error);
+
+        Restart();
+        Assert.Equal("System.TimeoutException  " + "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente",
+            Assert.Throws<COMException>(() => client.EjecutarSQL(new object[] { "update t" }, out dataOut, out error)).Message);
+        Assert.DoesNotContain("EjecutarSQL", log.ToString());
     }
 
     [Fact]
@@ -215,17 +225,6 @@ public class WorkflowClientTests : IDisposable
         int recsOut;
         object parameters = 5;
         Assert.Equal("select|5", GetRecords("select", ref parameters, out recsOut));
-        Assert.Contains("ProgramLogin(ana)", log.ToString());
-    }
-
-    [Fact]
-    public void AfterALostConnection_EjecutarSQLSignsInAgainAndIsSentAgain()
-    {
-        SignIn();
-        Restart();
-        object dataOut;
-        string error;
-        Assert.Equal(1, client.EjecutarSQL(new object[] { "update t" }, out dataOut, out error));
         Assert.Contains("ProgramLogin(ana)", log.ToString());
     }
 
