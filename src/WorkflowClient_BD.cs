@@ -69,7 +69,7 @@ namespace Workflow
             }
             catch (Exception ex)
             {
-                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message);
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
 
         }
@@ -91,7 +91,7 @@ namespace Workflow
             object[] temp;
             // Any value that is not already an array is wrapped in a one-element array. For
             // example, 5 is sent as { 5 }.
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 temp = (object[])Params;
             }
@@ -216,7 +216,7 @@ namespace Workflow
             }
             catch (FaultException ex)
             {
-                throw (new COMException(ex.Message));
+                throw new COMException(ex.Message);
             }
             catch (CommunicationException)
             {
@@ -602,7 +602,7 @@ namespace Workflow
             // server's error text is raised to the COM caller instead.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 0)
             {
-                throw (new COMException(g_Txterror));
+                throw new COMException(g_Txterror);
             }
         }
 
