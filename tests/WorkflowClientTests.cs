@@ -10,6 +10,7 @@ using Xunit;
 
 public class WorkflowClientTests : IDisposable
 {
+    const string IdleTimeMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
     readonly string address;
     readonly WorkflowClient client = new WorkflowClient();
     ServiceHost host;
@@ -102,7 +103,7 @@ public class WorkflowClientTests : IDisposable
         Assert.Equal(0, errorCount);
 
         Restart();
-        Assert.Equal("System.TimeoutException" + "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente",
+        Assert.Equal("System.TimeoutException" + IdleTimeMessage,
             Assert.Throws<COMException>(() => client.AS_ApplyUpdates("Clientes", "delta", 0, out errorCount, ref ownerData)).Message);
         Assert.DoesNotContain("AS_ApplyUpdates", log.ToString());
     }
@@ -184,7 +185,7 @@ public class WorkflowClientTests : IDisposable
         Assert.Equal("The statement is empty", error);
 
         Restart();
-        Assert.Equal("System.TimeoutException  " + "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente",
+        Assert.Equal("System.TimeoutException  " + IdleTimeMessage,
             Assert.Throws<COMException>(() => client.EjecutarSQL(new object[] { "update t" }, out dataOut, out error)).Message);
         Assert.DoesNotContain("EjecutarSQL", log.ToString());
     }
@@ -203,7 +204,7 @@ public class WorkflowClientTests : IDisposable
         SignIn();
         host.Close();
         object dataOut;
-        Assert.Equal("System.TimeoutException" + "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente",
+        Assert.Equal("System.TimeoutException" + IdleTimeMessage,
             Assert.Throws<COMException>(() => client.Generic(new object[] { "a" }, out dataOut)).Message);
     }
 
